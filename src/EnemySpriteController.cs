@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Counter-rotates this sprite against a "Ghost" object.
+/// </summary>
+public class EnemySpriteController : MonoBehaviour
+{
+    private GameObject parentRotation;
+	// Use this for initialization
+	void Start ()
+    {
+        parentRotation = GameObject.FindGameObjectWithTag("Ghost");
+    }
+	
+	// Update is called once per frame
+	void Update ()
+    {
+        // This uses the quaternion's z component, not an angle in degrees.
+        transform.eulerAngles = new Vector3(0, 0, - parentRotation.transform.rotation.z);
+    }
+}
