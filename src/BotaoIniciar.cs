@@ -20,7 +20,7 @@ public class BotaoIniciar : MonoBehaviour {
 	void Update () {
 	}
 
-     private void load()
+     public void load()
      {
         Debug.Log("Scene2 loading: " + scenePaths[0]);
         SceneManager.LoadScene(scenePaths[0], LoadSceneMode.Single);
