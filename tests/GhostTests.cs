@@ -19,12 +19,13 @@ public class GhostTests : SceneTest
     {
         Player(0, 0);
         EnemyController1 ghost = Ghost(out _);
+        ghost.transform.position = new Vector3(17.5f, -5, 0);
         Frames(1);
-        // From 0.1 ahead of (18.5, -5): the top wall is 14.9 up, the left wall and the block are 3.5 aside.
-        float side = 3.5f / (float)Math.Sin(35 * Math.PI / 180);
+        // From 0.1 ahead of (17.5, -5): the top wall is 14.9 up, the left wall 2.5 and the block 4.5 aside.
+        float sin35 = (float)Math.Sin(35 * Math.PI / 180);
         Assert.Equal(14.9f, ghost.sensorFront, 3);
-        Assert.Equal(side, ghost.sensorLeft, 3);
-        Assert.Equal(side, ghost.sensorRight, 3);
+        Assert.Equal(2.5f / sin35, ghost.sensorLeft, 3);
+        Assert.Equal(4.5f / sin35, ghost.sensorRight, 3);
 
         ghost.transform.position = new Vector3(200, 200, 0);
         Frames(1);
