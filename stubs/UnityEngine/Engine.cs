@@ -94,10 +94,8 @@ namespace UnityEngine
         {
             foreach (GameObject gameObject in scene.ToList())
             {
-                gameObject.destroyed = true;
-                gameObject.inScene = false;
+                Remove(gameObject, true);
             }
-            scene.Clear();
             destroys.Clear();
             contacts.Clear();
         }
