@@ -143,11 +143,10 @@ public class EnemyController1 : MonoBehaviour
             this.AddDataThrust(sensorLeft, sensorFront, sensorRight, velocity, 1);
 
         }
-        else if (sensorFront < pod[4] || velocity > pod[0])
+        else if (sensorFront <= pod[4] || velocity >= pod[0])
         {
             this.AddDataThrust(sensorLeft, sensorFront, sensorRight, velocity, 0);
         }
-        // The counter grows every step, even if neither branch above stored a row.
         dataSizeTh++;
 
         //Guarda dados para aprendizado da decisão do steer para esquerda ou direita
@@ -170,7 +169,7 @@ public class EnemyController1 : MonoBehaviour
         dataSizeSt++;
 
 
-        distance = Mathf.Abs((base.transform.position - player.transform.position).magnitude);
+        distance = player ? Mathf.Abs((base.transform.position - player.transform.position).magnitude) : float.MaxValue;
 
         // Chasing starts within 5 units of the player or when a ray has hit the player; after a
         // chase the ghost returns to a checkpoint.

@@ -15,7 +15,6 @@ public class EnemySpriteController : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        // This uses the quaternion's z component, not an angle in degrees.
-        transform.eulerAngles = new Vector3(0, 0, - parentRotation.transform.rotation.z);
+        transform.eulerAngles = new Vector3(0, 0, - parentRotation.transform.eulerAngles.z);
     }
 }

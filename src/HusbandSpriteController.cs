@@ -15,7 +15,6 @@ public class HusbandSpriteController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Quaternion z component, as in EnemySpriteController.
-        transform.eulerAngles = new Vector3(0, 0, -parentRotation.transform.rotation.z);
+        transform.eulerAngles = new Vector3(0, 0, -parentRotation.transform.eulerAngles.z);
     }
 }

@@ -69,10 +69,9 @@ public class Personagem : MonoBehaviour
             // Counts down by frame time, so tempinter = 2 hides the image after about 2 seconds,
             // not after 2 frames.
             tempinter -= Time.deltaTime; // tempinter -1 segundo 
-            // preschve is counted down only while conttemp is true, so the door prompt window
-            // stops ageing once the image has hidden.
-            preschve -= Time.deltaTime;
         }
+        // The door prompt window ages every frame, so it closes 5 seconds after it opens.
+        preschve -= Time.deltaTime;
         // Also runs while the timer is idle at or below 0, so the image is forced invisible each
         // frame until something rearms tempinter.
         if (tempinter <= 0) // Temporizador menor que 0

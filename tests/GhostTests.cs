@@ -20,6 +20,8 @@ public class GhostTests : SceneTest
         Player(0, 0);
         EnemyController1 ghost = Ghost(out _);
         ghost.transform.position = new Vector3(17.5f, -5, 0);
+        // At rest the velocity equals this limit: the step still stores a thrust sample.
+        ghost.pod[0] = 0;
         Frames(1);
         // From 0.1 ahead of (17.5, -5): the top wall is 14.9 up, the left wall 2.5 and the block 4.5 aside.
         float sin35 = (float)Math.Sin(35 * Math.PI / 180);
@@ -31,6 +33,7 @@ public class GhostTests : SceneTest
         Frames(1);
         Assert.Equal(0, ghost.sensorLeft + ghost.sensorFront + ghost.sensorRight);
         Assert.True(ghost.backToCheckPoints);
+        Assert.Equal(3, ghost.dataSizeTh);
     }
 
     [Fact]
@@ -50,6 +53,14 @@ public class GhostTests : SceneTest
         // The seed row and the samples of the ghost's two physics steps.
         Assert.Equal(1, ghost.dataSizeTh);
         Assert.Equal(3, ai.dataSizeTh);
+
+        // Once the player is destroyed, the ghost stops chasing.
+        player.transform.position = ghost.transform.position;
+        Frames(1);
+        Assert.True(ghost.stalker);
+        UnityEngine.Object.Destroy(player);
+        Frames(2);
+        Assert.False(ghost.stalker);
     }
 
     [Fact]
@@ -140,7 +151,7 @@ public class GhostTests : SceneTest
     }
 
     [Fact]
-    public void SpritesTurnAgainstTheirObjectsRotationZ()
+    public void SpritesTurnAgainstTheirObjectsAngle()
     {
         EnemyController1 ghost = Ghost(out _);
         Player(0, 0);
@@ -150,7 +161,8 @@ public class GhostTests : SceneTest
         Frames(1);
         foreach (Transform parent in new[] { ghost.transform, husband.transform })
         {
-            Assert.Equal((float)Math.Sin(-parent.rotation.z * Math.PI / 360), parent.GetChild(0).rotation.z, 5);
+            // The sprite turns by minus its object's angle, so the two together make no turn.
+            Assert.Equal(1, Math.Abs((parent.rotation * parent.GetChild(0).rotation).w), 4);
         }
     }
 }

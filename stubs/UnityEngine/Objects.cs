@@ -163,8 +163,19 @@ namespace UnityEngine
             set { localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value; }
         }
 
+        /// <summary>
+        /// Degrees from 0 to 360, in the order of Quaternion.Euler: z, then x, then y.
+        /// </summary>
         public Vector3 eulerAngles
         {
+            get
+            {
+                Quaternion q = rotation;
+                float x = (float)Math.Asin(Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1f, 1f));
+                float y = Mathf.Atan2(2 * (q.w * q.y + q.x * q.z), 1 - 2 * (q.x * q.x + q.y * q.y));
+                float z = Mathf.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.x * q.x + q.z * q.z));
+                return new Vector3((x * Mathf.Rad2Deg + 360) % 360, (y * Mathf.Rad2Deg + 360) % 360, (z * Mathf.Rad2Deg + 360) % 360);
+            }
             set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
         }
 
