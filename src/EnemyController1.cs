@@ -169,7 +169,7 @@ public class EnemyController1 : MonoBehaviour
         dataSizeSt++;
 
 
-        distance = player ? Mathf.Abs((base.transform.position - player.transform.position).magnitude) : float.MaxValue;
+        distance = player ? Mathf.Abs((this.transform.position - player.transform.position).magnitude) : float.MaxValue;
 
         // Chasing starts within 5 units of the player or when a ray has hit the player; after a
         // chase the ghost returns to a checkpoint.
@@ -186,17 +186,17 @@ public class EnemyController1 : MonoBehaviour
         {
             if (GameObject.FindGameObjectWithTag("Player"))
             {
-                Vector3 diff = player.transform.position - base.transform.position;
+                Vector3 diff = player.transform.position - this.transform.position;
                 float rot = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg - 90f;
                 Quaternion target = Quaternion.AngleAxis(rot, Vector3.forward);
                 // A 90° step limit lets the ghost turn to face the player almost at once; it then
                 // moves forward at a fixed 4.6.
-                base.transform.rotation = Quaternion.RotateTowards(base.transform.rotation, target, 90f);
-                Vector3 vel = base.transform.InverseTransformDirection(base.GetComponent<Rigidbody2D>().velocity);
+                this.transform.rotation = Quaternion.RotateTowards(this.transform.rotation, target, 90f);
+                Vector3 vel = this.transform.InverseTransformDirection(this.GetComponent<Rigidbody2D>().velocity);
                 vel.y = 4.6f;
                 vel.x = 0; 
-                base.GetComponent<Rigidbody2D>().velocity = base.transform.TransformDirection(vel);
-                base.GetComponent<Rigidbody2D>().angularVelocity = 0f;
+                this.GetComponent<Rigidbody2D>().velocity = this.transform.TransformDirection(vel);
+                this.GetComponent<Rigidbody2D>().angularVelocity = 0f;
             }
             backToCheckPoints = true;
         }
