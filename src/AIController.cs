@@ -205,8 +205,8 @@ public class AIController : MonoBehaviour
 
         for (int i = 0; i < n_pods; i++)
         {
-            GameObject ghostcreator = Instantiate(this.Ghost, GhostCreator.transform.position, GhostCreator.transform.rotation);
-            ghostcreator.GetComponent<EnemyController1>().SetGhostParameters(POD_matrix[i]);
+            GameObject ghost = Instantiate(this.Ghost, GhostCreator.transform.position, GhostCreator.transform.rotation);
+            ghost.GetComponent<EnemyController1>().SetGhostParameters(POD_matrix[i]);
         }
     }
 
@@ -348,8 +348,7 @@ public class AIController : MonoBehaviour
             Regularization = 1e-6
         };
 
-        LogisticRegression answer = irls.Learn(inputs, outputs);
-        return answer;
+        return irls.Learn(inputs, outputs);
     }
 
     public LogisticRegression DecisionSteer(double[][] inputs, int[] outputs)
@@ -360,7 +359,6 @@ public class AIController : MonoBehaviour
             Regularization = 1e-6
         };
 
-        LogisticRegression answer = irls.Learn(inputs, outputs);
-        return answer;
+        return irls.Learn(inputs, outputs);
     }
 }
