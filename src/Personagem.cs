@@ -34,7 +34,7 @@ public class Personagem : MonoBehaviour
 
 
     private const int V = 5; 
-    private const float V1 = 5f;
+    private const float TempoEfeitoSonoro = 5f;
     float preschve = 0; // preschve = pressionar tempo
     bool acp = false; // acp = acção pressionada
     bool cp = false; // cp = continuar presisonada
@@ -177,9 +177,9 @@ public class Personagem : MonoBehaviour
                 icone.enabled = true; // Icone da chave irá aparecer
                 // Audio da chave
                 GameObject efeito = Instantiate(efeito_sonoro_chave, transform.position, transform.rotation);
-                // The sound object is removed after V1 seconds, so clips longer than that get cut
-                // off.
-                Destroy(efeito, V1);
+                // The sound object is removed after TempoEfeitoSonoro seconds, so clips longer than
+                // that get cut off.
+                Destroy(efeito, TempoEfeitoSonoro);
                 Destroy(keyPosition); // Destruir a chave
             }
         }
@@ -258,7 +258,7 @@ public class Personagem : MonoBehaviour
                 icone.enabled = false; // tirar a imagem da chave da hud
                 // Som da porta ao destrancar 
                 GameObject efeito = Instantiate(efeito_sonoro, transform.position, transform.rotation);
-                Destroy(efeito, V1);
+                Destroy(efeito, TempoEfeitoSonoro);
                 // Uses the first object tagged Porta found in the scene, which need not be the
                 // collider just touched.
                 GameObject door = GameObject.FindGameObjectWithTag("Porta");
