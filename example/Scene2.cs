@@ -108,7 +108,7 @@ public static class Scene2
     }
 
     /// <summary>
-    /// One line of what the jobs change.
+    /// One line of the game's state.
     /// </summary>
     public static string Status()
     {
